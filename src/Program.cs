@@ -9,8 +9,8 @@ using System.Threading;
 /// </summary>
 class Program
 {
-    private const string DATA_FILE = "UserData\\data.txt";
-    private const string CONFIG_FILE = "UserData\\cfg.py";
+    private static readonly string DATA_FILE = Path.Combine("UserData", "data.txt");
+    private static readonly string CONFIG_FILE = Path.Combine("UserData", "cfg.py");
     private const string DISABLE_FILE = "loader_disable.txt";
 
     static void Main()
@@ -151,7 +151,7 @@ class Program
 
     private static void StartProcess()
     {
-        Process.Start("Process\\Process.exe");
+        Process.Start(Path.Combine("Process", "Process.exe"));
         // The launcher exits right after starting the tool, without waiting for it, and always
         // returns exit code 1.
         Environment.Exit(1);
