@@ -122,6 +122,7 @@ class Program
                     break;
                 default:
                     Console.WriteLine("Invalid choice. Please enter 1, 2, 3, or 4.");
+                    Thread.Sleep(2000);
                     break;
             }
         }
@@ -132,9 +133,10 @@ class Program
         Console.Clear();
         Console.WriteLine("\nThis can take up to 5 minutes...");
         Thread.Sleep(2000);
-        Process.Start("lib.bat");
+        Process install = Process.Start("lib.bat");
+        install.WaitForExit();
         Console.Clear();
-        Console.WriteLine("Successfully installed libraries.");
+        Console.WriteLine(install.ExitCode == 0 ? "Successfully installed libraries." : "Failed to install libraries.");
         Console.WriteLine("Press Enter to continue...");
         Console.ReadLine();
     }
@@ -190,6 +192,7 @@ class Program
                     return;
                 default:
                     Console.WriteLine("Invalid choice. Please enter 1, 2, or 3.");
+                    Thread.Sleep(2000);
                     break;
             }
         }

@@ -46,7 +46,9 @@ check "empty data file asks again" 'has "Please enter your username" "Hello, Cy!
 
 fresh; run 'Ann\n1\n\n4\n'
 check "[1] runs lib.bat" \
-    'has "lib.bat stand-in ran" && has "Successfully installed libraries." "Press Enter to continue..." "[4] Exit" "Exiting..." && [ $(grep -c "\[4\] Exit" <<< "$out") = 2 ]'
+    'has "lib.bat stand-in ran" "Successfully installed libraries." "Press Enter to continue..." "[4] Exit" "Exiting..." && [ $(grep -c "\[4\] Exit" <<< "$out") = 2 ]'
+printf '#!/bin/sh\nexit 3\n' > "$dir/lib.bat"; run '1\n\n4\n'
+check "[1] reports a failed install" '! has "Successfully" && has "Failed to install libraries." "Press Enter to continue..." "Exiting..."'
 
 fresh; run 'Ann\n2\n'
 check "[2] starts the tool" 'has "Starting Anonim tool..." && has "Process.exe stand-in ran" && [ $rc = 1 ]'
